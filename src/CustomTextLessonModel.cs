@@ -129,7 +129,7 @@ namespace HapplyHapplyLearn.ViewModels
             set => SetProperty(ref _Voices, value);
         }
 
-        int _SelectedVoice = 0;
+        int _SelectedVoice = -1;
         public int SelectedVoice { get => _SelectedVoice; set => SetProperty(ref _SelectedVoice, value, () => {
             Speech.SelectVoice(Voices[value].VoiceInfo.Name);
         }); }

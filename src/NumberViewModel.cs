@@ -56,10 +56,9 @@ namespace HapplyHapplyLearn.ViewModels
         string _Answer = "";
         public string Answer { get => _Answer; set => SetProperty(ref _Answer, value); }
         /// <summary>
-        /// This starts at 0, not -1. The first NextQuestionCommand therefore moves to index 1, and
-        /// item 0 is never read by that path.
+        /// -1 means no question is selected yet, so the first NextQuestionCommand moves to item 0.
         /// </summary>
-        private int _QuestionIndex = 0;
+        private int _QuestionIndex = -1;
         public int QuestionIndex { get => _QuestionIndex; set => SetProperty(ref _QuestionIndex, value, () => Question = Questions[value]); }
         public Question Question { get => _Question; set => SetProperty(ref _Question, value); }
         private List<Question> _Questions = new List<Question>();
@@ -175,9 +174,9 @@ namespace HapplyHapplyLearn.ViewModels
                         // A new Random is created for each number, seeded from the truncated
                         // Stopwatch timestamp.
                         var rd =new Random((int)Stopwatch.GetTimestamp());
-                        // The upper bound of Next is exclusive. With Numb1 = 0 and Numb2 = 99, the
-                        // results are 0 to 98.
-                        qu.QuestionShow = rd.Next(Numb1,Numb2).ToString();
+                        // The upper bound of Next is exclusive, hence Numb2 + 1: with Numb1 = 0 and
+                        // Numb2 = 99, the results are 0 to 99.
+                        qu.QuestionShow = rd.Next(Numb1,Numb2 + 1).ToString();
                         qu.QuestionRead = qu.QuestionShow;
                         // Question, spoken text and expected answer are all the same decimal
                         // string.
@@ -207,9 +206,9 @@ namespace HapplyHapplyLearn.ViewModels
                     {
                         NumbRight++;
                         // On a correct answer, this speaks praise plus the next question and
-                        // advances the index. Answer is not cleared here.
+                        // advances the index, and clears Answer for it.
                         if (Questions.Count > 0 && QuestionIndex != Questions.Count - 1)
-                        {   Speech.SpeakAsync("答对了!" + Questions[++QuestionIndex].QuestionRead); }
+                        {   Speech.SpeakAsync("答对了!" + Questions[++QuestionIndex].QuestionRead); Answer = ""; }
                         else
                         {
                             Speech.SpeakAsync("答对了!全部完成了!");

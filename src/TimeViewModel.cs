@@ -61,8 +61,8 @@ namespace HapplyHapplyLearn.ViewModels
             SecondPointer = dt.Second * 6;
             MinutePointer = dt.Minute * 6;
             HourPointer = dt.Hour * 30 + dt.Minute * 0.5;
-            // "HH:mm" is a 24-hour format. The hours chosen below are 1 to 11, so this shows 01:00
-            // to 11:59.
+            // "HH:mm" is a 24-hour format. The hours chosen below are 1 to 12, so this shows 01:00
+            // to 12:59.
             TimeString = dt.ToString("HH:mm");
         }
 
@@ -194,8 +194,8 @@ namespace HapplyHapplyLearn.ViewModels
             () =>
             {
                 var rd = new Random((int)Stopwatch.GetTimestamp());
-                // The upper bound is exclusive, so the hour is 1 to 11 and 12 is never picked.
-                var hour = rd.Next(1,12);
+                // The upper bound is exclusive, so the hour is 1 to 12.
+                var hour = rd.Next(1,13);
                 var List = new List<int>();
                 if (Can00)
                     List.Add(00);

@@ -1,5 +1,6 @@
 // Stand-in for Windows' speech synthesizer (System.Speech), which Mono lacks: it holds only the
-// members the program calls, and "speaks" by writing each text as a line on standard output.
+// members the program calls, and Voice, which tells the tests what SelectVoice chose. It "speaks"
+// by writing each text as a line on standard output.
 using System;
 using System.Collections.ObjectModel;
 using System.Threading;
@@ -34,6 +35,7 @@ namespace System.Speech.Synthesis
 
         public int Rate { get; set; }
         public int Volume { get; set; } = 100;
+        public VoiceInfo Voice { get; private set; }
         public SynthesizerState State => _Pending > 0 ? SynthesizerState.Speaking : SynthesizerState.Ready;
         public event EventHandler<SpeakCompletedEventArgs> SpeakCompleted;
 
@@ -41,10 +43,8 @@ namespace System.Speech.Synthesis
 
         public void SelectVoice(string name)
         {
-            if (Array.Find(Installed, v => v.VoiceInfo.Name == name) == null)
-            {
-                throw new ArgumentException("No installed voice is named " + name, nameof(name));
-            }
+            Voice = Array.Find(Installed, v => v.VoiceInfo.Name == name)?.VoiceInfo
+                ?? throw new ArgumentException("No installed voice is named " + name, nameof(name));
         }
 
         public void Speak(string textToSpeak) => Console.WriteLine(textToSpeak);

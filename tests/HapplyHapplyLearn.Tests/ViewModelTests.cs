@@ -1,5 +1,6 @@
 using HapplyHapplyLearn.ViewModels;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -17,49 +18,52 @@ namespace HapplyHapplyLearn.Tests
 
         static ViewModelTests() => Console.SetOut(Spoken);
 
-        static bool Heard(string text) => SpinWait.SpinUntil(() => Spoken.ToString().Contains(text), 5000);
+        // Console.Out wraps Spoken in a writer that locks itself while it writes.
+        static bool Heard(string text) => SpinWait.SpinUntil(() => { lock (Console.Out) return Spoken.ToString().Contains(text); }, 5000);
 
         [Fact]
         public void Numbers_NextAsksFromTheRange_WrongRepeats_RightMovesOn()
         {
-            var vm = new NumberViewModel { Numb1 = 30, Numb2 = 32, PracticeMode = true };
+            var vm = new NumberViewModel { Numb1 = 30, Numb2 = 31, PracticeMode = true };
             var requeried = new ManualResetEventSlim();
             vm.ReadQuestionCommand.CanExecuteChanged += (s, e) => requeried.Set();
 
             vm.NextQuestionCommand.Execute(null);
             Assert.Equal(100, vm.Questions.Count);
-            Assert.All(vm.Questions, q => Assert.InRange(int.Parse(q.QuestionShow), 30, 32));
-            var index = vm.QuestionIndex;
-            Assert.Same(vm.Questions[index], vm.Question);
+            Assert.Equal(new[] { "30", "31" }, vm.Questions.Select(q => q.QuestionShow).Distinct().OrderBy(n => n));
+            Assert.Equal(0, vm.QuestionIndex);
+            Assert.Same(vm.Questions[0], vm.Question);
             Assert.True(Heard(vm.Question.QuestionRead));
 
             vm.Answer = "?";
             vm.CheckAnswerCommand.Execute(null);
             Assert.Equal(1, vm.NumbWrong);
-            Assert.Equal(index, vm.QuestionIndex);
+            Assert.Equal(0, vm.QuestionIndex);
             Assert.True(requeried.Wait(5000), "speech ending must let the buttons ask CanExecute again");
 
             vm.Answer = vm.Question.AnswerShow;
             vm.CheckAnswerCommand.Execute(null);
             Assert.Equal(1, vm.NumbRight);
-            Assert.Equal(index + 1, vm.QuestionIndex);
-            Assert.Same(vm.Questions[index + 1], vm.Question);
+            Assert.Same(vm.Questions[1], vm.Question);
+            Assert.Equal("", vm.Answer);
         }
 
         [Fact]
         public void Time_NextGivesATimeOfTheChosenMinutes_HandsAndLabelAgree()
         {
             var vm = new TimeViewModel { Can00 = false, Can30 = true };
-            for (int i = 0; i < 50; i++)
+            var hours = new SortedSet<int>();
+            for (int i = 0; i < 300; i++)
             {
                 vm.NextQuestionCommand.Execute(null);
                 var hour = int.Parse(vm.TimeString.Substring(0, 2));
                 Assert.EndsWith(":30", vm.TimeString);
-                Assert.InRange(hour, 1, 12);
+                hours.Add(hour);
                 Assert.Equal(hour * 30 + 15, vm.HourPointer);
                 Assert.Equal(180, vm.MinutePointer);
                 Assert.Equal(0, vm.SecondPointer);
             }
+            Assert.Equal(Enumerable.Range(1, 12), hours);
         }
 
         [Fact]
@@ -85,9 +89,10 @@ namespace HapplyHapplyLearn.Tests
         [Fact]
         public void SpeechSettings_ReachTheSynthesizer()
         {
-            var vm = new TimeViewModel { Rate = 3, Volume = 40 };
+            var vm = new CustomTextLessonModel { Rate = 3, Volume = 40 };
             Assert.Equal(3, vm.Speech.Rate);
             Assert.Equal(40, vm.Speech.Volume);
+            Assert.Equal(vm.Voices[vm.SelectedVoice].VoiceInfo.Name, vm.Speech.Voice?.Name);
         }
 
         [Fact]
