@@ -24,13 +24,13 @@ namespace HapplyHapplyLearn.Tests
         [Fact]
         public void Numbers_NextAsksFromTheRange_WrongRepeats_RightMovesOn()
         {
-            var vm = new NumberViewModel { Numb1 = 30, Numb2 = 31, PracticeMode = true };
+            var vm = new NumberViewModel { Numb1 = 40, Numb2 = 41, PracticeMode = true };
             var requeried = new ManualResetEventSlim();
             vm.ReadQuestionCommand.CanExecuteChanged += (s, e) => requeried.Set();
 
             vm.NextQuestionCommand.Execute(null);
             Assert.Equal(100, vm.Questions.Count);
-            Assert.Equal(new[] { "30", "31" }, vm.Questions.Select(q => q.QuestionShow).Distinct().OrderBy(n => n));
+            Assert.Equal(new[] { "40", "41" }, vm.Questions.Select(q => q.QuestionShow).Distinct().OrderBy(n => n));
             Assert.Equal(0, vm.QuestionIndex);
             Assert.Same(vm.Questions[0], vm.Question);
             Assert.True(Heard(vm.Question.QuestionRead));
