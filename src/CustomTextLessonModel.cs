@@ -53,7 +53,8 @@ namespace HapplyHapplyLearn.ViewModels
         string _Answer = "";
         public string Answer { get => _Answer; set => SetProperty(ref _Answer, value); }
         /// <summary>
-        /// -1 means no question is selected yet. ReadQuestionCommand checks for it before indexing.
+        /// -1 means no question is selected yet. ReadQuestionCommand and CheckAnswerCommand check
+        /// for it before indexing.
         /// </summary>
         private int _QuestionIndex = -1;
         /// <summary>
@@ -103,6 +104,7 @@ namespace HapplyHapplyLearn.ViewModels
             { 
               await Task.Run( ()=> {
                 Speech.SpeakAsync(str);
+                Speech.SpeakCompleted -= Speech_SpeakCompleted;
                 Speech.SpeakCompleted += Speech_SpeakCompleted; } );
             }
         }
@@ -178,7 +180,7 @@ namespace HapplyHapplyLearn.ViewModels
         new RelayCommand(
             () =>
             {
-                if (Questions[QuestionIndex] != null)
+                if (QuestionIndex != -1 && Questions[QuestionIndex] != null)
                 {
                     //检查答案是否相等
                     if (Answer == Question.AnswerShow)

@@ -99,6 +99,7 @@ namespace HapplyHapplyLearn.ViewModels
             {
                 await Task.Run(()=> {
                     Speech.SpeakAsync(str);
+                    Speech.SpeakCompleted -= Speech_SpeakCompleted;
                     Speech.SpeakCompleted += Speech_SpeakCompleted;
                 });
             }
@@ -148,9 +149,9 @@ namespace HapplyHapplyLearn.ViewModels
             new RelayCommand(
                 () =>
                 {
-                    // Questions is empty until the first NextQuestionCommand, so running this
-                    // earlier indexes an empty list.
-                    if (Questions[QuestionIndex] != null)
+                    // Questions is empty until the first NextQuestionCommand, so before it there
+                    // is nothing to read.
+                    if (QuestionIndex != -1 && Questions[QuestionIndex] != null)
                     {
                         Speak(Questions[QuestionIndex].QuestionRead);
                     }
@@ -168,12 +169,12 @@ namespace HapplyHapplyLearn.ViewModels
                 if(Questions.Count ==0)
                 {
                     Questions = new List<Question>();
+                    // One Random, seeded from the truncated Stopwatch timestamp, draws all 100
+                    // numbers.
+                    var rd =new Random((int)Stopwatch.GetTimestamp());
                     for (int i = 0; i < 100; i++)
                     {
                         var qu = new Question();
-                        // A new Random is created for each number, seeded from the truncated
-                        // Stopwatch timestamp.
-                        var rd =new Random((int)Stopwatch.GetTimestamp());
                         // The upper bound of Next is exclusive, hence Numb2 + 1: with Numb1 = 0 and
                         // Numb2 = 99, the results are 0 to 99.
                         qu.QuestionShow = rd.Next(Numb1,Numb2 + 1).ToString();
@@ -199,7 +200,7 @@ namespace HapplyHapplyLearn.ViewModels
         new RelayCommand(
             () =>
             {
-                if (Questions[QuestionIndex] != null)
+                if (QuestionIndex != -1 && Questions[QuestionIndex] != null)
                 {
                     //检查答案是否相等
                     if (Answer == Question.AnswerShow)

@@ -105,6 +105,7 @@ namespace HapplyHapplyLearn.ViewModels
             {
                 await Task.Run(() => {
                     Speech.SpeakAsync(str);
+                    Speech.SpeakCompleted -= Speech_SpeakCompleted;
                     Speech.SpeakCompleted += Speech_SpeakCompleted;
                 });
             }
@@ -220,8 +221,10 @@ namespace HapplyHapplyLearn.ViewModels
                     }
                 }
 
+                // With no minutes chosen there is no time to give, so nothing happens.
+                if (List.Count == 0)
+                    return;
                 var rd2 = new Random((int)Stopwatch.GetTimestamp());
-                // The pool of minutes must not be empty, or the index into List fails.
                 var ind = rd2.Next(0, List.Count);
                 var tot = List[ind];
 

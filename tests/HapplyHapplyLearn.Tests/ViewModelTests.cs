@@ -27,6 +27,8 @@ namespace HapplyHapplyLearn.Tests
             var vm = new NumberViewModel { Numb1 = 40, Numb2 = 41, PracticeMode = true };
             var requeried = new ManualResetEventSlim();
             vm.ReadQuestionCommand.CanExecuteChanged += (s, e) => requeried.Set();
+            vm.ReadQuestionCommand.Execute(null);
+            vm.CheckAnswerCommand.Execute(null);
 
             vm.NextQuestionCommand.Execute(null);
             Assert.Equal(100, vm.Questions.Count);
@@ -64,6 +66,10 @@ namespace HapplyHapplyLearn.Tests
                 Assert.Equal(0, vm.SecondPointer);
             }
             Assert.Equal(Enumerable.Range(1, 12), hours);
+
+            vm.Can30 = false;
+            vm.NextQuestionCommand.Execute(null);
+            Assert.EndsWith(":30", vm.TimeString);
         }
 
         [Fact]
@@ -108,11 +114,12 @@ namespace HapplyHapplyLearn.Tests
         }
 
         [Fact]
-        public void CustomText_ReadBeforeNextDoesNothing_NextStopsOnTheLastQuestion()
+        public void CustomText_ReadAndCheckBeforeNextDoNothing_NextStopsOnTheLastQuestion()
         {
             var lesson = new Lesson { Text = "一\n二" };
             var vm = new CustomTextLessonModel { Lesson = lesson, Questions = lesson.Questions };
             vm.ReadQuestionCommand.Execute(null);
+            vm.CheckAnswerCommand.Execute(null);
             Assert.Null(vm.Question);
             for (int i = 0; i < 3; i++)
             {
