@@ -197,39 +197,39 @@ namespace HapplyHapplyLearn.ViewModels
                 var rd = new Random((int)Stopwatch.GetTimestamp());
                 // The upper bound is exclusive, so the hour is 1 to 12.
                 var hour = rd.Next(1,13);
-                var List = new List<int>();
+                var minutes = new List<int>();
                 if (Can00)
-                    List.Add(00);
+                    minutes.Add(00);
                 if(Can30)
-                    List.Add(30);
+                    minutes.Add(30);
                 if(Can15)
-                    List.Add(15);
+                    minutes.Add(15);
                 // Five-minute steps give 0, 5, …, 55. Values may repeat in the list together with
                 // 0, 15 and 30, which weights those minutes more heavily.
                 if(Can05)
                     for (int i = 0; i < 60; i = i+5)
                     {
-                        List.Add(i);
+                        minutes.Add(i);
                     }
                 if(CanAny)
                 {
                     // Any-minute mode replaces the list with every minute from 0 to 59.
-                    List.Clear();
+                    minutes.Clear();
                     for (int i = 0; i < 60; i++)
                     {
-                        List.Add(i);
+                        minutes.Add(i);
                     }
                 }
 
                 // With no minutes chosen there is no time to give, so nothing happens.
-                if (List.Count == 0)
+                if (minutes.Count == 0)
                     return;
                 var rd2 = new Random((int)Stopwatch.GetTimestamp());
-                var ind = rd2.Next(0, List.Count);
-                var tot = List[ind];
+                var ind = rd2.Next(0, minutes.Count);
+                var minute = minutes[ind];
 
                 // Only the time is used. The fixed date just lets DateTime hold it and format it.
-                var date = new DateTime(2019, 1, 1, hour, tot, 0);
+                var date = new DateTime(2019, 1, 1, hour, minute, 0);
 
                 ShowTime(date);
 
